@@ -243,7 +243,7 @@ public class UIController : MonoBehaviour
 
         // The character and score go to sorting order 4 while the overlay is up. StartGame,
         // OpenStoreGameOver and ShowMainMenu put the character back to 0.
-        Character tempChar = StoreController.instance.characterTopo;
+        SpriteRenderer tempChar = StoreController.instance.characterTopo;
         SpriteRenderer charaSpriteRend = tempChar.GetComponent<SpriteRenderer>();
         if(charaSpriteRend != null)
         {
@@ -281,7 +281,7 @@ public class UIController : MonoBehaviour
     public void ShowCountdown()
     {
         // This applies the same raise to sorting order 4 as in ShowGameOver.
-        Character tempChar = StoreController.instance.characterTopo;
+        SpriteRenderer tempChar = StoreController.instance.characterTopo;
         SpriteRenderer charaSpriteRend = tempChar.GetComponent<SpriteRenderer>();
         if (charaSpriteRend != null)
         {
@@ -359,7 +359,7 @@ public class UIController : MonoBehaviour
         // of either array throws here before the game starts.
         Analytics.instance.LogEvent ("Selected Character", StoreController.instance.characterNames [PlayerPrefs.GetInt ("SelectedCharacter")], "Selected Character", 1);
         Analytics.instance.LogEvent ("Selected Background", StoreController.instance.backgroundNames [PlayerPrefs.GetInt ("SelectedBackground")], "Selected Background", 1);
-        Character tempChar = StoreController.instance.characterTopo;
+        SpriteRenderer tempChar = StoreController.instance.characterTopo;
         SpriteRenderer charaSpriteRend = tempChar.GetComponent<SpriteRenderer>();
         if (charaSpriteRend != null)
         {
@@ -464,7 +464,7 @@ public class UIController : MonoBehaviour
         this.DojoGameOver.SetActiveRecursively(false);
         this.IslandGameOver.SetActiveRecursively(false);
 
-        Character tempChar = StoreController.instance.characterTopo;
+        SpriteRenderer tempChar = StoreController.instance.characterTopo;
         SpriteRenderer charaSpriteRend = tempChar.GetComponent<SpriteRenderer>();
         if (charaSpriteRend != null)
         {
@@ -649,7 +649,7 @@ public class UIController : MonoBehaviour
         this.DojoGameOver.SetActive(false);
         this.IslandGameOver.SetActive(false);
 
-        Character tempChar = StoreController.instance.characterTopo;
+        SpriteRenderer tempChar = StoreController.instance.characterTopo;
         SpriteRenderer charaSpriteRend = tempChar.GetComponent<SpriteRenderer>();
         if (charaSpriteRend != null)
         {
