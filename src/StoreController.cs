@@ -147,8 +147,10 @@ public class StoreController: MonoBehaviour
 
 		if(selCharacter >= characters.Length - 1){
 			ui.CharacterRightButton.SetActive(false);
+			ui.CharacterLeftButton.SetActive(true);
 		}else if(selCharacter <= 0){
 			ui.CharacterLeftButton.SetActive(false);
+			ui.CharacterRightButton.SetActive(true);
 		}else{
 			ui.CharacterRightButton.SetActive(true);
 			ui.CharacterLeftButton.SetActive(true);
@@ -163,10 +165,12 @@ public class StoreController: MonoBehaviour
 		if(selBackground >= backgrounds.Length - 1)
         {	
 			ui.BackgroundRightButton.SetActive(false);
+			ui.BackgroundLeftButton.SetActive(true);
 		}
 		else if(selBackground <= 0)
         {
 			ui.BackgroundLeftButton.SetActive(false);
+			ui.BackgroundRightButton.SetActive(true);
 		}
 		else{
 			ui.BackgroundRightButton.SetActive(true);

@@ -656,6 +656,8 @@ public class UIController : MonoBehaviour
             charaSpriteRend.sortingOrder = 0;
         }
 
+        this.StoreButton.interactable = true;
+        this.StoreButton.GetComponent<Image>().material = normalMaterial;
         GameManager.Instance.MainMenu();
         CameraManager.instance.ShowCredits(false);
         StoreController.instance.character.enabled = true;
