@@ -35,8 +35,6 @@ public class StartTests : GameTest
         TapFront();
         Lose();
         Press("Skip");
-        Press("GameOverStore");
-        Press("BackgroundRight");
         Launch();
         Assert.Equal("TOP\n2", Engine.Find("Top").GetComponent<TextMesh>().text);
         Assert.Equal(1, PlayerPrefs.GetInt("Character0"));
