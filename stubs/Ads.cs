@@ -42,7 +42,12 @@ namespace GoogleMobileAds.Api
         bool loaded;
 
         public InterstitialAd(string adUnitId) => this.adUnitId = adUnitId;
-        public void LoadAd(AdRequest request) => loaded = true;
+        public void LoadAd(AdRequest request)
+        {
+            loaded = true;
+            Engine.Out.WriteLine("interstitial ad " + adUnitId + " loaded");
+        }
+
         public bool IsLoaded() => loaded;
 
         public void Show()

@@ -100,7 +100,7 @@ namespace UnityEngine
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
         public override string name { get => gameObject.name; set => gameObject.name = value; }
-        public string tag { get => gameObject.tag; set => gameObject.tag = value; }
+        public string tag => gameObject.tag;
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public T[] GetComponentsInChildren<T>() => gameObject.GetComponentsInChildren<T>();
         internal virtual void Cloned() { }
@@ -162,10 +162,10 @@ namespace UnityEngine
     public class RectTransform : Transform
     {
         public Vector2 sizeDelta, anchoredPosition;
-        public Rect rect => new Rect { width = sizeDelta.x, height = sizeDelta.y };
+        public Rect rect => new Rect { width = sizeDelta.x };
     }
 
-    public struct Rect { public float width, height; }
+    public struct Rect { public float width; }
 
     public struct Vector2
     {

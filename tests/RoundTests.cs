@@ -271,6 +271,7 @@ public class RoundTests : GameTest
         Assert.Equal(GameState.Paused, Game.State);
         Assert.Equal(0, Time.timeScale);
         Assert.False(Timer.instance.isOn);
+        Assert.False(Engine.Find("InGame").GetComponent<AudioSource>().isPlaying);
         Assert.True(Shown("CastleOverlay"));
         Press("Resume");
         Assert.Equal(GameState.InGame, Game.State);
