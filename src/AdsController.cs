@@ -102,9 +102,11 @@ public class AdsController : MonoBehaviour
                 break;
             case ShowResult.Skipped:
                 Debug.LogWarning("Video was skipped.");
+                UIController.Instance.ShowCountdownUnpause(false);
                 break;
             case ShowResult.Failed:
                 Debug.LogError("Video failed to show.");
+                UIController.Instance.ShowCountdownUnpause(false);
                 break;
         }
     }

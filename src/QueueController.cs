@@ -177,6 +177,7 @@ public class QueueController : MonoBehaviour{
     }
 
 	public void LoadInitialCharacters(){
+		StopAllCoroutines ();
 		_gameOver = false;
 		for(int i = 0; i < 3; i++){
 			StartCoroutine (SetUpTutorialCharacters (i));

@@ -401,9 +401,9 @@ public class StoreController: MonoBehaviour
 	{
 		int bIndex = 1;
 		while(score >= backgroundUnlockPoints[bIndex]){
+			SocialController.instance.UnlockBackgroundAchievement(bIndex);
+			Analytics.instance.LogEvent("Unlock Theme", backgroundNames[bIndex], "Player unlocked theme", 1);
 			if(bIndex < backgroundUnlockPoints.Length - 1){
-				SocialController.instance.UnlockBackgroundAchievement(bIndex);
-				Analytics.instance.LogEvent("Unlock Theme", backgroundNames[bIndex], "Player unlocked theme", 1);
 				bIndex++;
 			}else{
 				break;

@@ -70,7 +70,7 @@ public class UIController : MonoBehaviour
 
     /// <summary>
     /// Continue sets this to true when it starts an ad. While it is true, UpdateTimer plays no
-    /// countdown tick; ShowCountdownUnpause clears it.
+    /// countdown tick; ShowCountdown, ShowCountdownUnpause and a skipped or failed ad clear it.
     /// </summary>
     bool stopCountdown;
     
@@ -299,6 +299,7 @@ public class UIController : MonoBehaviour
             scoreTextSpriteRend.sortingOrder = 4;
         }
 
+        this.stopCountdown = false;
         this.Gameplay.SetActive(false);
         this.CountdownMenu.SetActive(true);
         this.Opacity.SetActive(true);

@@ -22,7 +22,7 @@ namespace UnityEngine
 
         internal record Pending(MonoBehaviour owner, string method, float at);
 
-        class Routine
+        internal class Routine
         {
             public MonoBehaviour owner;
             public IEnumerator steps;
@@ -35,7 +35,7 @@ namespace UnityEngine
         internal static readonly List<Pending> invokes = new List<Pending>();
         internal static bool loading;
         internal static AsyncOperation pendingLoad;
-        static readonly List<Routine> routines = new List<Routine>();
+        internal static readonly List<Routine> routines = new List<Routine>();
         static readonly List<Object> doomed = new List<Object>();
         static List<Action> later = new List<Action>();
         static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();

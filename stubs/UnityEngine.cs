@@ -128,6 +128,7 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         public void StartCoroutine(IEnumerator routine) => Engine.StartRoutine(this, routine);
+        public void StopAllCoroutines() => Engine.routines.RemoveAll(r => ReferenceEquals(r.owner, this));
         public void Invoke(string methodName, float time) => Engine.invokes.Add(new Engine.Pending(this, methodName, Time.time + time));
         public void CancelInvoke() => Engine.invokes.RemoveAll(i => ReferenceEquals(i.owner, this));
         public void CancelInvoke(string methodName) => Engine.invokes.RemoveAll(i => ReferenceEquals(i.owner, this) && i.method == methodName);

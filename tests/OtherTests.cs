@@ -117,6 +117,8 @@ public class OtherTests : GameTest
         store.UnlockThemeAchievements(75);
         for (int i = 1; i <= 3; i++) Assert.True(Social.achievements.ContainsKey("ANDROID_ACHIEVEMENT_BACKGROUND_" + i));
         Assert.False(Social.achievements.ContainsKey("ANDROID_ACHIEVEMENT_BACKGROUND_4"));
+        store.UnlockThemeAchievements(320);
+        Assert.True(Social.achievements.ContainsKey("ANDROID_ACHIEVEMENT_BACKGROUND_6"));
     }
 
     [Fact]

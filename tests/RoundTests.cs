@@ -119,7 +119,7 @@ public class RoundTests : GameTest
     }
 
     [Fact]
-    public void A_skipped_ad_gives_no_continue()
+    public void A_skipped_or_failed_ad_gives_no_continue_and_the_ticks_go_on()
     {
         Play();
         Lose();
@@ -129,6 +129,15 @@ public class RoundTests : GameTest
         Assert.Equal(GameState.Countdown, Game.State);
         Wait(5);
         Assert.Equal(GameState.GameOver, Game.State);
+        Assert.Equal(6, output.ToString().Split('\n').Count(l => l == Heard("Countdown")));
+        Press("Retry");
+        Wait(2);
+        Lose();
+        Advertisement.next = ShowResult.Failed;
+        Press("Continue");
+        Wait(5.5f);
+        Assert.Equal(GameState.GameOver, Game.State);
+        Assert.Equal(12, output.ToString().Split('\n').Count(l => l == Heard("Countdown")));
     }
 
     [Fact]
@@ -286,10 +295,18 @@ public class RoundTests : GameTest
     }
 
     [Fact]
-    public void Back_while_the_queue_loads_pauses()
+    public void Back_while_the_queue_loads_pauses_and_a_new_round_loads_only_its_own_queue()
     {
         Press("Play");
+        Wait(.3f);
         Back();
         Assert.Equal(GameState.Paused, Game.State);
+        Back();
+        Play();
+        Wait(1);
+        Assert.Equal(new[] { false, true, false }, QueueController.Instance.Characters.Take(3).Select(c => c.IsMonster));
+        Assert.Equal(6, QueueController.Instance.Characters.Count);
+        Assert.Equal(6, Engine.Dump().Split('\n').Count(l => l.Contains("(Clone)")));
+        Assert.Equal(GameState.InGame, Game.State);
     }
 }
