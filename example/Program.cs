@@ -11,7 +11,9 @@ static class Program
     static void Main()
     {
         Scenes.Register();
-        Engine.Reset(Environment.GetEnvironmentVariable("PLAYERPREFS_FILE") ?? "playerprefs.txt");
+        Engine.Reset(Environment.GetEnvironmentVariable("PLAYERPREFS_FILE") ?? "playerprefs.txt",
+            Environment.GetEnvironmentVariable("GAMES_SERVICE_FILE") ?? "games-service.txt");
+        Social.declined = Environment.GetEnvironmentVariable("GAMES_SIGN_IN") == "declined";
         SceneManager.LoadScene("Loader");
         string line;
         while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)

@@ -4,6 +4,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -43,8 +44,8 @@ namespace UnityEngine
         static Button pressed;
         static int frame;
 
-        /// <summary>A fresh engine: every object gone, time and input cleared, prefs read from the file.</summary>
-        public static void Reset(string prefsFile)
+        /// <summary>A fresh engine: every object gone, time and input cleared, prefs and the games service's state read from their files.</summary>
+        public static void Reset(string prefsFile, string gamesServiceFile)
         {
             foreach (var g in objects.ToList()) Kill(g);
             invokes.Clear(); routines.Clear(); doomed.Clear(); later.Clear(); touching.Clear(); Errors.Clear();
@@ -55,7 +56,7 @@ namespace UnityEngine
             pendingLoad = null; pressed = null;
             QuitRequested = false;
             Advertisement.next = ShowResult.Finished;
-            Social.Reset();
+            Social.Reset(gamesServiceFile);
             PlayerPrefs.Open(prefsFile);
         }
 
@@ -156,6 +157,9 @@ namespace UnityEngine
                     case Image i: parts.Add(("image " + i.sprite?.name).TrimEnd() + Paint(i.material)); break;
                     case Button b: parts.Add(b.interactable ? "button" : "button disabled"); break;
                     case Animator a when a.lastTrigger != null: parts.Add("animator " + a.lastTrigger); break;
+                    case Camera cam: parts.Add("camera size " + cam.orthographicSize.ToString("0.00", CultureInfo.InvariantCulture) + " at " + cam.transform.position); break;
+                    case Slider s: parts.Add("slider " + s.value.ToString("0.00", CultureInfo.InvariantCulture)); break;
+                    case MeshRenderer m: parts.Add("layer " + m.sortingLayerName + " order " + m.sortingOrder); break;
                 }
             if (parts.Count > 0) text.AppendLine(path + ": " + string.Join(", ", parts));
             foreach (var child in g.transform.children.Where(c => c.gameObject.activeSelf)) Describe(child.gameObject, path + "/", text);

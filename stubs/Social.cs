@@ -1,8 +1,11 @@
 // Stand-in for Unity's social API (UnityEngine.Social, UnityEngine.SocialPlatforms) and the Google
-// Play Games service behind it (GooglePlayGames): the local player signs in on the next frame; the
-// leaderboard and achievements are kept for the run; an empty achievement id is refused.
+// Play Games service behind it (GooglePlayGames): the local player signs in on the next frame, or is
+// refused when sign-in is declined; the leaderboard and achievements are kept in a file, so the same
+// player finds them on a new phone; an empty achievement id is refused.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
 using System.Linq;
 using UnityEngine.SocialPlatforms;
 
@@ -34,7 +37,7 @@ namespace UnityEngine.SocialPlatforms
     {
         public string id => "player";
         public bool authenticated { get; internal set; }
-        public void Authenticate(Action<bool> callback) => Engine.Later(() => callback(authenticated = true));
+        public void Authenticate(Action<bool> callback) => Engine.Later(() => callback(authenticated = !Social.declined));
     }
 }
 
@@ -45,24 +48,37 @@ namespace UnityEngine
         internal static readonly Dictionary<string, double> achievements = new Dictionary<string, double>();
         internal static readonly Dictionary<string, long> scores = new Dictionary<string, long>();
         public static LocalUser localUser { get; private set; } = new LocalUser();
+        internal static bool declined;
+        static string path;
 
-        internal static void Reset()
+        /// <summary>A new session of the player whose service state the file holds.</summary>
+        internal static void Reset(string file)
         {
             achievements.Clear();
             scores.Clear();
             localUser = new LocalUser();
+            declined = false;
+            path = file;
+            if (File.Exists(file))
+                foreach (var entry in File.ReadAllLines(file).Select(l => l.Split('\t')).Where(e => e.Length == 3))
+                    if (entry[0] == "score") scores[entry[1]] = long.Parse(entry[2], CultureInfo.InvariantCulture);
+                    else achievements[entry[1]] = double.Parse(entry[2], CultureInfo.InvariantCulture);
         }
+
+        static void Save() => File.WriteAllLines(path, scores.Select(s => "score\t" + s.Key + "\t" + s.Value.ToString(CultureInfo.InvariantCulture))
+            .Concat(achievements.Select(a => "achievement\t" + a.Key + "\t" + a.Value.ToString("R", CultureInfo.InvariantCulture))));
 
         public static void ReportProgress(string achievementID, double progress, Action<bool> callback)
         {
             bool ok = localUser.authenticated && !string.IsNullOrEmpty(achievementID);
             if (ok) achievements[achievementID] = Math.Max(progress, achievements.GetValueOrDefault(achievementID));
+            if (ok) Save();
             callback(ok);
         }
 
         public static void ReportScore(long score, string board, Action<bool> callback)
         {
-            if (localUser.authenticated) scores[board] = Math.Max(score, scores.GetValueOrDefault(board));
+            if (localUser.authenticated) { scores[board] = Math.Max(score, scores.GetValueOrDefault(board)); Save(); }
             callback(localUser.authenticated);
         }
 

@@ -9,7 +9,7 @@ using Xunit;
 /// <summary>Starts the game as the example does, on a fresh engine with its own prefs file, and plays it by input.</summary>
 public abstract class GameTest : IDisposable
 {
-    readonly string prefs = Path.GetTempFileName();
+    readonly string prefs = Path.GetTempFileName(), service = Path.GetTempFileName();
     protected StringWriter output;
 
     protected GameTest() => Launch();
@@ -18,7 +18,7 @@ public abstract class GameTest : IDisposable
     protected void Launch(Action seed = null, float seconds = 3)
     {
         Scenes.Register();
-        Engine.Reset(prefs);
+        Engine.Reset(prefs, service);
         Engine.Out = output = new StringWriter();
         Engine.Log = TextWriter.Null;
         seed?.Invoke();
@@ -29,6 +29,7 @@ public abstract class GameTest : IDisposable
     public void Dispose()
     {
         File.Delete(prefs);
+        File.Delete(service);
         Assert.Empty(Engine.Errors);
     }
 

@@ -60,6 +60,12 @@ public class OtherTests : GameTest
         Engine.Frame();
         Assert.True(Social.localUser.authenticated);
         Assert.DoesNotContain("leaderboard", output.ToString());
+        Launch(() => Social.declined = true);
+        Press("Leaderboard");
+        Engine.Frame();
+        Press("Leaderboard");
+        Assert.False(Social.localUser.authenticated);
+        Assert.DoesNotContain("leaderboard", output.ToString());
     }
 
     [Fact]
