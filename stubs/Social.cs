@@ -71,8 +71,7 @@ namespace UnityEngine
         public static void ReportProgress(string achievementID, double progress, Action<bool> callback)
         {
             bool ok = localUser.authenticated && !string.IsNullOrEmpty(achievementID);
-            if (ok) achievements[achievementID] = Math.Max(progress, achievements.GetValueOrDefault(achievementID));
-            if (ok) Save();
+            if (ok) { achievements[achievementID] = Math.Max(progress, achievements.GetValueOrDefault(achievementID)); Save(); }
             callback(ok);
         }
 

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -43,6 +44,7 @@ public abstract class GameTest : IDisposable
     protected static string TextOf(string name) => Engine.Find(name).GetComponent<UnityEngine.UI.Text>().text;
     protected static string SpriteOf(string name) => Engine.Find(name).GetComponent<SpriteRenderer>().sprite.name;
     protected static string Heard(string sound) => "sound: " + sound;
+    protected int TimesHeard(string sound) => output.ToString().Split('\n').Count(l => l == Heard(sound));
 
     /// <summary>Press Play and wait until the queue is loaded.</summary>
     protected static void Play()

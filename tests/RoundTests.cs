@@ -97,7 +97,7 @@ public class RoundTests : GameTest
         Assert.True(Shown("CountdownMenu"));
         Assert.Equal("5", TextOf("CountdownTimer"));
         Wait(5.1f);
-        Assert.Equal(6, output.ToString().Split('\n').Count(l => l == Heard("Countdown")));
+        Assert.Equal(6, TimesHeard("Countdown"));
         Assert.Equal(GameState.GameOver, Game.State);
         Assert.True(Shown("GameOverMenu"));
     }
@@ -129,7 +129,7 @@ public class RoundTests : GameTest
         Assert.Equal(GameState.Countdown, Game.State);
         Wait(5);
         Assert.Equal(GameState.GameOver, Game.State);
-        Assert.Equal(6, output.ToString().Split('\n').Count(l => l == Heard("Countdown")));
+        Assert.Equal(6, TimesHeard("Countdown"));
         Press("Retry");
         Wait(2);
         Lose();
@@ -137,7 +137,7 @@ public class RoundTests : GameTest
         Press("Continue");
         Wait(5.5f);
         Assert.Equal(GameState.GameOver, Game.State);
-        Assert.Equal(12, output.ToString().Split('\n').Count(l => l == Heard("Countdown")));
+        Assert.Equal(12, TimesHeard("Countdown"));
     }
 
     [Fact]
