@@ -27,6 +27,11 @@ public class AdsController : MonoBehaviour
         {
             instance = this;
         }
+        else
+        {
+            Destroy(gameObject);
+            return;
+        }
 
         DontDestroyOnLoad(gameObject);
         adMobInterstitialId = androidAdMobInterstitialId;
@@ -38,12 +43,12 @@ public class AdsController : MonoBehaviour
     {
         if (retry)
         {
-            if (string.Equals(unityAdsZoneIdRewarded, ""))
+            if (string.Equals(unityAdsZoneIdRewardedRetry, ""))
             {
-                unityAdsZoneIdRewarded = null;
+                unityAdsZoneIdRewardedRetry = null;
             }
 
-            if (!Advertisement.IsReady(unityAdsZoneIdRewarded))
+            if (!Advertisement.IsReady(unityAdsZoneIdRewardedRetry))
             {
                 Debug.Log("UnityAds rewarded zone not ready");
                 return;
@@ -52,7 +57,7 @@ public class AdsController : MonoBehaviour
             var options = new ShowOptions();
             options.resultCallback = HandleShowRetryResult;
 
-            Advertisement.Show(unityAdsZoneIdRewarded, options);
+            Advertisement.Show(unityAdsZoneIdRewardedRetry, options);
         }
         else
         {
@@ -129,6 +134,7 @@ public class AdsController : MonoBehaviour
         if(interstitial.IsLoaded())
         {
             interstitial.Show();
+            RequestInterstitial();
         }
     }
 }

@@ -299,6 +299,7 @@ public class QueueController : MonoBehaviour{
 		GameManager.Instance.BeforeStartCountDown ();
 		yield return new WaitForSeconds (1.5f);
 		PlayerPrefs.SetFloat("TimePlayed", PlayerPrefs.GetFloat("TimePlayed") + timePlayed);
+		timePlayed = 0;
 		GameManager.Instance.StartCountdown ();
 	}
 

@@ -123,6 +123,11 @@ public class SocialController : MonoBehaviour
         {
             instance = this;
         }
+        else
+        {
+            Destroy(gameObject);
+            return;
+        }
 
         leaderboardId = leaderboardIdAndroid;
         StartGooglePlayGames();

@@ -97,7 +97,8 @@ public class Timer : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		if(isOn){
-			currentTime-=Time.deltaTime + difficulty;
+			// difficulty is the drain added a frame at 60 frames a second; Time.deltaTime / 3f is real time.
+			currentTime-=Time.deltaTime + difficulty * 60 * Time.deltaTime / 3f;
             
 			if (currentTime <= 0) {
 				

@@ -222,13 +222,25 @@ public class RoundTests : GameTest
     [Fact]
     public void The_interstitial_shows_once_time_played_reaches_120()
     {
-        PlayerPrefs.SetFloat("TimePlayed", 119.9f);
-        Launch();
         Play();
         Lose();
         Press("Skip");
-        Assert.Contains("interstitial ad ANDROID_ADMOB_INTERSTITIAL_ID shown", output.ToString());
-        Assert.Equal(0, PlayerPrefs.GetFloat("TimePlayed"));
+        float first = PlayerPrefs.GetFloat("TimePlayed");
+        Press("Retry");
+        Wait(2);
+        Lose();
+        Press("Skip");
+        Assert.InRange(PlayerPrefs.GetFloat("TimePlayed"), 2 * first - .1f, 2 * first + .1f);
+        for (int shown = 1; shown <= 2; shown++)
+        {
+            PlayerPrefs.SetFloat("TimePlayed", 119.9f);
+            Press("Retry");
+            Wait(2);
+            Lose();
+            Press("Skip");
+            Assert.Equal(shown, output.ToString().Split('\n').Count(l => l == "interstitial ad ANDROID_ADMOB_INTERSTITIAL_ID shown"));
+            Assert.Equal(0, PlayerPrefs.GetFloat("TimePlayed"));
+        }
     }
 
     [Fact]

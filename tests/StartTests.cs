@@ -1,5 +1,6 @@
 using System.Linq;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 public class StartTests : GameTest
@@ -18,6 +19,10 @@ public class StartTests : GameTest
         Assert.True(UI.PlayButton.interactable);
         Assert.True(Shown("MainMenu"));
         Assert.Equal(GameState.Menu, Game.State);
+        SceneManager.LoadScene("Game");
+        Wait(1);
+        Assert.Single(Engine.objects, g => g.GetComponent<SocialController>() != null);
+        Assert.Single(Engine.objects, g => g.GetComponent<AdsController>() != null);
     }
 
     [Fact]

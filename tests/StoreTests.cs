@@ -112,6 +112,9 @@ public class StoreTests : GameTest
         Press("BackgroundRight");
         Assert.Equal("SCORE 300 THREE TIMES IN A ROW", TextOf("BackgroundUnlockText"));
         Assert.False(Shown("BackgroundRight"));
+        Back();
+        Press("Store");
+        Assert.True(Shown("BackgroundRight"));
     }
 
     [Fact]
