@@ -44,7 +44,8 @@ public abstract class GameTest : IDisposable
     protected static string TextOf(string name) => Engine.Find(name).GetComponent<UnityEngine.UI.Text>().text;
     protected static string SpriteOf(string name) => Engine.Find(name).GetComponent<SpriteRenderer>().sprite.name;
     protected static string Heard(string sound) => "sound: " + sound;
-    protected int TimesHeard(string sound) => output.ToString().Split('\n').Count(l => l == Heard(sound));
+    protected int TimesHeard(string sound) => TimesSaid(Heard(sound));
+    protected int TimesSaid(string line) => output.ToString().Split('\n').Count(l => l == line);
 
     /// <summary>Press Play and wait until the queue is loaded.</summary>
     protected static void Play()

@@ -238,7 +238,7 @@ public class RoundTests : GameTest
             Wait(2);
             Lose();
             Press("Skip");
-            Assert.Equal(shown, output.ToString().Split('\n').Count(l => l == "interstitial ad ANDROID_ADMOB_INTERSTITIAL_ID shown"));
+            Assert.Equal(shown, TimesSaid("interstitial ad ANDROID_ADMOB_INTERSTITIAL_ID shown"));
             Assert.Equal(0, PlayerPrefs.GetFloat("TimePlayed"));
         }
     }
