@@ -14,17 +14,3 @@ public enum GameState {
 	Store,
 	Credits,
 }
-
-public enum SoundEffects {
-	Jump,
-	FallWater,
-	FallGarbage,
-	FallSpace,
-	GameOver,
-	Countdown,
-	ButtonPress,
-	BuyButton,
-	BonusDiamonds,
-	CharacterSwap,
-	BackgroundSwap
-}
