@@ -124,8 +124,8 @@ public class QueueController : MonoBehaviour{
 
 
 
-			foreach (var duo in Characters) {
-				duo.JumpNext ();
+			foreach (var character in Characters) {
+				character.JumpNext ();
 			}
 
 			Characters.Enqueue (newChar);
@@ -166,9 +166,9 @@ public class QueueController : MonoBehaviour{
 
 
 
-            foreach (var duo in Characters)
+            foreach (var character in Characters)
             {
-                duo.JumpNext();
+                character.JumpNext();
             }
 
             Characters.Enqueue(newChar);
@@ -199,8 +199,8 @@ public class QueueController : MonoBehaviour{
 		
 		CharacterController firstChar = Characters.Dequeue();
 		if (firstChar.IsMonster) {
-			int charScore = GameManager.Instance.Score - (GameManager.Instance.Score % 5);
-			Analytics.instance.LogEvent("Game Over", "Monster", charScore.ToString() , 1);
+			int roundedScore = GameManager.Instance.Score - (GameManager.Instance.Score % 5);
+			Analytics.instance.LogEvent("Game Over", "Monster", roundedScore.ToString() , 1);
 			StartCoroutine(WaitToGameOver());
 		}else {
 			UIController.Instance.BlinkTimerImage();
@@ -219,8 +219,8 @@ public class QueueController : MonoBehaviour{
 			Timer.instance.IncreaseTimer();
 		}
 
-		foreach (var duo in Characters) {
-			duo.JumpNext();
+		foreach (var character in Characters) {
+			character.JumpNext();
 		}
 		firstChar.Allowed ();
 		SetupNewChar ();
@@ -251,13 +251,13 @@ public class QueueController : MonoBehaviour{
            
 			Timer.instance.IncreaseTimer();
 		}else {
-			int charScore = GameManager.Instance.Score - (GameManager.Instance.Score % 5);
-			Analytics.instance.LogEvent("Game Over", "Character", charScore.ToString() , 1);
+			int roundedScore = GameManager.Instance.Score - (GameManager.Instance.Score % 5);
+			Analytics.instance.LogEvent("Game Over", "Character", roundedScore.ToString() , 1);
 			StartCoroutine(WaitToGameOver());
 		}
 
-		foreach (var duo in Characters) {
-			duo.JumpNext();
+		foreach (var character in Characters) {
+			character.JumpNext();
 		}
 		firstChar.Denied ();
 		SetupNewChar ();
@@ -316,8 +316,8 @@ public class QueueController : MonoBehaviour{
 	}
 
 	public void CleanQueue(){
-		foreach (var chars in Characters) {
-			Destroy (chars.gameObject);
+		foreach (var character in Characters) {
+			Destroy (character.gameObject);
 		}
 
 		Characters = new Queue<CharacterController> ();

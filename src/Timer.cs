@@ -103,8 +103,8 @@ public class Timer : MonoBehaviour {
 			if (currentTime <= 0) {
 				
 				currentTime = 0;
-				int charScore = GameManager.Instance.Score - (GameManager.Instance.Score % 5);
-				Analytics.instance.LogEvent("Game Over", "Timer", charScore.ToString() , 1);
+				int roundedScore = GameManager.Instance.Score - (GameManager.Instance.Score % 5);
+				Analytics.instance.LogEvent("Game Over", "Timer", roundedScore.ToString() , 1);
 				GameManager.Instance.BeforeStartCountDown();
 					GameManager.Instance.StartCountdown();
 

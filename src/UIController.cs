@@ -416,8 +416,8 @@ public class UIController : MonoBehaviour
     {
         // The score is rounded down to a multiple of 5 so analytics groups runs in buckets. For
         // example, 23 logs "20" and 4 logs "0".
-        int scoreSufix = GameManager.Instance.Score - (GameManager.Instance.Score % 5);
-        Analytics.instance.LogEvent ("Ads", "Continue", scoreSufix.ToString(), 1);
+        int roundedScore = GameManager.Instance.Score - (GameManager.Instance.Score % 5);
+        Analytics.instance.LogEvent ("Ads", "Continue", roundedScore.ToString(), 1);
         // The flag is true here and false in MoreDiamonds, which tells the two ad outcomes apart.
         AdsController.instance.ShowUnityAds(true);
         stopCountdown = true;
@@ -426,8 +426,8 @@ public class UIController : MonoBehaviour
 
     public void Skip()
     {
-        int scoreSufix = GameManager.Instance.Score - (GameManager.Instance.Score % 5);
-        Analytics.instance.LogEvent ("Ads", "Skip", scoreSufix.ToString(), 1);
+        int roundedScore = GameManager.Instance.Score - (GameManager.Instance.Score % 5);
+        Analytics.instance.LogEvent ("Ads", "Skip", roundedScore.ToString(), 1);
         GameManager.Instance.GameOver();
         AudioManager.instance.PlaySoundEffectString("ButtonPress");
     }
