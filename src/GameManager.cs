@@ -9,8 +9,8 @@ public class GameManager: MonoBehaviour {
 	public int DiamondRate;
 	public GameState State;
 
-	public UnityEngine.Animator cameraAnimator;
-	public UnityEngine.Animator cameraContainerAnimator;
+	public Animator cameraAnimator;
+	public Animator cameraContainerAnimator;
     public GameObject CharacterTopo;
 
 	public int MaxScore

@@ -156,7 +156,7 @@ public class SocialController : MonoBehaviour
                 {
                     if (score.userID == Social.localUser.id)
                     {
-                        Debug.Log("HIGHSCORE LEADERBOARD: " + score.formattedValue.ToString());
+                        Debug.Log("HIGHSCORE LEADERBOARD: " + score.formattedValue);
                         highscore = Convert.ToInt32(score.value);
                     }
                 }
@@ -304,11 +304,8 @@ public class SocialController : MonoBehaviour
             return;
         }
 
-        string[] charAchievs = new string[16];
-        string[] backgroundAchievs = new string[16];
-
-        charAchievs = androidCharAchievements;
-        backgroundAchievs = androidBackgroundAchievements;
+        string[] charAchievs = androidCharAchievements;
+        string[] backgroundAchievs = androidBackgroundAchievements;
 
         Social.ReportProgress(charAchievs[characterNumber], 100.0f, (bool success) =>
         {
@@ -332,11 +329,8 @@ public class SocialController : MonoBehaviour
             return;
         }
 
-        string[] charAchievs = new string[7];
-        string[] backgroundAchievs = new string[7];
-
-        charAchievs = androidCharAchievements;
-        backgroundAchievs = androidBackgroundAchievements;
+        string[] charAchievs = androidCharAchievements;
+        string[] backgroundAchievs = androidBackgroundAchievements;
 
         Social.ReportProgress(backgroundAchievs[backgroundNumber], 100.0f, (bool success) =>
         {
@@ -382,8 +376,7 @@ public class SocialController : MonoBehaviour
             return;
         }
 
-        string[] themeAchievs = new string[7];
-        themeAchievs = androidThemeAchievements;
+        string[] themeAchievs = androidThemeAchievements;
 
         Social.ReportProgress(themeAchievs[themeNumber], 100.0f, (bool success) =>
         {

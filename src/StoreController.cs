@@ -76,7 +76,6 @@ public class StoreController: MonoBehaviour
 		if(UIController.Instance == null){
 			StartCoroutine(WaitForUIInitialize());
 		}else{
-			UIController ui = UIController.Instance;
 			CheckCharacterButtons();
 			CheckBackgroundButtons();
 			UpdateCharacterInfo();

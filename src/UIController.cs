@@ -243,8 +243,7 @@ public class UIController : MonoBehaviour
 
         // The character and score go to sorting order 4 while the overlay is up. StartGame,
         // OpenStoreGameOver and ShowMainMenu put the character back to 0.
-        SpriteRenderer tempChar = StoreController.instance.characterTopo;
-        SpriteRenderer charaSpriteRend = tempChar.GetComponent<SpriteRenderer>();
+        SpriteRenderer charaSpriteRend = StoreController.instance.characterTopo.GetComponent<SpriteRenderer>();
         if(charaSpriteRend != null)
         {
             charaSpriteRend.sortingOrder = 4;
@@ -281,8 +280,7 @@ public class UIController : MonoBehaviour
     public void ShowCountdown()
     {
         // This applies the same raise to sorting order 4 as in ShowGameOver.
-        SpriteRenderer tempChar = StoreController.instance.characterTopo;
-        SpriteRenderer charaSpriteRend = tempChar.GetComponent<SpriteRenderer>();
+        SpriteRenderer charaSpriteRend = StoreController.instance.characterTopo.GetComponent<SpriteRenderer>();
         if (charaSpriteRend != null)
         {
             charaSpriteRend.sortingOrder = 4;
@@ -360,8 +358,7 @@ public class UIController : MonoBehaviour
         // of either array throws here before the game starts.
         Analytics.instance.LogEvent ("Selected Character", StoreController.instance.characterNames [PlayerPrefs.GetInt ("SelectedCharacter")], "Selected Character", 1);
         Analytics.instance.LogEvent ("Selected Background", StoreController.instance.backgroundNames [PlayerPrefs.GetInt ("SelectedBackground")], "Selected Background", 1);
-        SpriteRenderer tempChar = StoreController.instance.characterTopo;
-        SpriteRenderer charaSpriteRend = tempChar.GetComponent<SpriteRenderer>();
+        SpriteRenderer charaSpriteRend = StoreController.instance.characterTopo.GetComponent<SpriteRenderer>();
         if (charaSpriteRend != null)
         {
             charaSpriteRend.sortingOrder = 0;
@@ -465,8 +462,7 @@ public class UIController : MonoBehaviour
         this.DojoGameOver.SetActiveRecursively(false);
         this.IslandGameOver.SetActiveRecursively(false);
 
-        SpriteRenderer tempChar = StoreController.instance.characterTopo;
-        SpriteRenderer charaSpriteRend = tempChar.GetComponent<SpriteRenderer>();
+        SpriteRenderer charaSpriteRend = StoreController.instance.characterTopo.GetComponent<SpriteRenderer>();
         if (charaSpriteRend != null)
         {
             charaSpriteRend.sortingOrder = 0;
@@ -650,8 +646,7 @@ public class UIController : MonoBehaviour
         this.DojoGameOver.SetActive(false);
         this.IslandGameOver.SetActive(false);
 
-        SpriteRenderer tempChar = StoreController.instance.characterTopo;
-        SpriteRenderer charaSpriteRend = tempChar.GetComponent<SpriteRenderer>();
+        SpriteRenderer charaSpriteRend = StoreController.instance.characterTopo.GetComponent<SpriteRenderer>();
         if (charaSpriteRend != null)
         {
             charaSpriteRend.sortingOrder = 0;
