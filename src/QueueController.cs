@@ -46,9 +46,9 @@ public class QueueController : MonoBehaviour{
 
 		UpdateTheme ();
 
-		var temp = WaypointContainer.GetComponentsInChildren<Transform> ().ToList();
-		temp.Remove(WaypointContainer);
-		Waypoints = temp.ToArray();
+		var waypoints = WaypointContainer.GetComponentsInChildren<Transform> ().ToList();
+		waypoints.Remove(WaypointContainer);
+		Waypoints = waypoints.ToArray();
 			
 	
 	}
